@@ -1,0 +1,20 @@
+public enum JewelPowerUp
+{
+	None,
+	Bomb,
+	LineH,
+	LineV,
+	Cross,
+	ColorMash,
+	ActivateBoth,
+	Shuriken,
+	MacroBomb,
+	BombLineH,
+	BombLineV,
+	BombCross,
+	ColorLineH,
+	ColorLineV,
+	ColorLines,
+	ColorBomb,
+	RainbowBlast
+}
