@@ -26,7 +26,7 @@ public class ScorePointBH : MonoBehaviour
 		ScoreText.text = _points.ToString();
 
 		//normal pop ups get a little rainbow area
-		if(_jwl.getPowerUp() == JewelBH.JEWELTYPE.NORMAL)
+		if(_jwl.getPowerUp() == JewelPowerUp.None)
 		{
 			if(_jwl.getFallComboNum()-1>=1)
 			{

@@ -75,7 +75,7 @@ public class JewelBH : MonoBehaviour {
     int i_ColorCnt;
     bool b_Coin;
 
-    public void Setup(JWLManager _mgr, int _id, int _type, bool blank) {
+    public void Setup(JWLManager _mgr, int _id, int _type, bool blank = false) {
 
         m_Mgr = _mgr;
 

@@ -229,6 +229,7 @@ public class FBProfileBH : MonoBehaviour {
 	}
 	
 	void FBReAuth(){
+		m_MSG.gameObject.SetActive(true);
 		m_MSG.Show( "Do you want to authorize [99AA22]Bedazzled HD[-] to post in your timeline? " +
 					"(This app will never post without your permission.)",
 						gameObject, "ReAuth" );

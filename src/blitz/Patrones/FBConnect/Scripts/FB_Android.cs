@@ -111,7 +111,7 @@ public class FB_Android : FBAddOn {
 				}
 			}else{ // no game high score found, posting...
 				logthis( "NO SCORE FOUND - posting 0" );
-				SaveScore( 0 ); // post 0
+				SaveScore( 0 ); i_DataLoaded++; // post 0
 			}
 		}else{
 			logthis( "CH_GetUserScore error:\n " + error );

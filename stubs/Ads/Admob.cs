@@ -1,0 +1,62 @@
+// Stand-in for the AdMob plug-in (AdmobAd, AdmobAdAgent): banners and interstitials load at once; the banner draws nothing.
+using System;
+using UnityEngine;
+
+public class AdmobAd
+{
+	public enum BannerAdType
+	{
+		SmartBanner
+	}
+
+	public enum AdLayout
+	{
+		TOP_CENTER,
+		BOTTOM_CENTER
+	}
+
+	static readonly AdmobAd instance = new AdmobAd();
+
+	public static AdmobAd Instance()
+	{
+		return instance;
+	}
+
+	public void LoadBannerAd(BannerAdType type, AdLayout layout, bool testing)
+	{
+		AdmobAdAgent.OnReceiveAd?.Invoke();
+	}
+
+	public void RepositionBannerAd(AdLayout layout)
+	{
+	}
+
+	public void ShowBannerAd()
+	{
+	}
+
+	public void HideBannerAd()
+	{
+	}
+
+	public void LoadInterstitialAd(bool testing)
+	{
+		AdmobAdAgent.OnReceiveAdInterstitial?.Invoke();
+	}
+
+	public void ShowInterstitialAd()
+	{
+		Debug.Log("AdMob interstitial shown");
+		AdmobAdAgent.OnDismissScreenInterstitial?.Invoke();
+	}
+}
+
+// The ad events, raised within the AdmobAd call that causes them.
+public static class AdmobAdAgent
+{
+	public static Action OnReceiveAd;
+	public static Action<string> OnFailedToReceiveAd;
+	public static Action OnReceiveAdInterstitial;
+	public static Action<string> OnFailedToReceiveAdInterstitial;
+	public static Action OnDismissScreenInterstitial;
+}
