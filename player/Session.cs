@@ -168,7 +168,10 @@ public class Session
 		foreach (GameObject go in All())
 		{
 			UILabel l = go.GetComponent<UILabel>();
-			if (l != null && l.enabled && !string.IsNullOrEmpty(l.text) && Visible(go, l.alpha)) d[Path(go)] = l.text;
+			if (l == null || !l.enabled || string.IsNullOrEmpty(l.text) || !Visible(go, l.alpha)) continue;
+			string path = Path(go), key = path;
+			for (int n = 2; d.ContainsKey(key); n++) key = path + "#" + n;
+			d[key] = l.text;
 		}
 		return d;
 	}

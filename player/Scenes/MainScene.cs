@@ -145,7 +145,7 @@ static class MainScene
 			sec.BTN_X = Put(Button("BTN_X", sec.gameObject, sh, "My" + (i + 1) + "X", "X", false), 40, 40);
 		}
 		shop.UI_Cost = Label("UI_Cost", Put(Go("Cost", sh, false).transform, 0, -140).gameObject);
-		shop.m_Desc = Put(Add<ShopDescBH>("Desc", sh), 0, 260, 1, 0);
+		shop.m_Desc = Put(Add<ShopDescBH>("Desc", sh), 0, 220, 1, 0);
 		GameObject sd = shop.m_Desc.gameObject;
 		Box(sd, 400, 120);
 		shop.m_Desc.UI_Sprite = Put(Sprite("UI_Sprite", sd), -150, 0);
@@ -314,9 +314,10 @@ static class MainScene
 		rank.t2dDefault = Tex();
 		rank.t2dArray = new Texture2D[20];
 		for (int i = 0; i < rank.t2dArray.Length; i++) rank.t2dArray[i] = Tex();
-		rank.UI_FriendList = Put(Add<UIPanel>("UI_FriendList", rk), 0, 100);
-		rank.UI_FriendList.clipRange = new Vector4(0, 0, 440, 560);
-		rank.GO_Grid = Go("GO_Grid", rank.UI_FriendList.gameObject);
+		rank.UI_FriendList = Add<UIPanel>("UI_FriendList", rk);
+		rank.UI_FriendList.clipRange = new Vector4(0, 0, 440, 800);
+		// Rows go 80 apart from y 150 down; at half size all twenty fit on screen, as if scrolled through.
+		rank.GO_Grid = Put(Go("GO_Grid", rank.UI_FriendList.gameObject).transform, 0, 330, 0.5f, 0.5f).gameObject;
 		rank.F_Prefab = FriendBox();
 		rank.BTN_Connect = Put(Button("BTN_Connect", rk, rk, "ConnectClicked", "Connect"), -300, -420);
 		rank.go_SBConnect = Put(Label("go_SBConnect", rk, "Connect for 500 coins!"), -300, -370).gameObject;

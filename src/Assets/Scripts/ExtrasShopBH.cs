@@ -563,6 +563,11 @@ public class ExtrasShopBH:MonoBehaviour
 		iTween.ScaleTo(UI_NMC.gameObject, iTween.Hash("x", 0.0f, "y", 0.0f, "time", 0.25f, "oncompletetarget", this.gameObject, "oncomplete", "AfterClose"));
 	}
 
+	private void AfterClose()
+	{
+		m_MC.setVolume(1.0f);
+	}
+
 	
 
 }

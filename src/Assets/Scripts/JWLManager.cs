@@ -1802,7 +1802,7 @@ public class JWLManager : MonoBehaviour {
         for(int i=0;i<l_Jewels.Count;i++){
             if(l_Jewels[i]){
                 rnd=UnityEngine.Random.Range(1,5);
-                iTween.MoveTo(l_Jewels[i].gameObject,iTween.Hash("x",0f,"y",0f,"delay",0.1*rnd,"time",0.5f,"isLocal",true, "oncomplete", "OnPoofed"));
+                iTween.MoveTo(l_Jewels[i].gameObject,iTween.Hash("x",0f,"y",0f,"delay",0.1*rnd,"time",0.5f,"isLocal",true, "oncomplete", "onPoofed"));
             }
         }
 

@@ -316,7 +316,6 @@ public class RankingBH : MonoBehaviour {
 	void FBLoginFail()
 	{
 		SetupRNK(0.0f);
-		m_MSG.Show("Couldn't connect to Facebook! Please check your connection.");
 	}
 
 	void FB1stLogin()
