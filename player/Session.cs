@@ -32,6 +32,12 @@ public class Session
 		AndroidJavaObject.Offline = _offline;
 		Helper.InternetConnection.check();
 		AdManager.b_InstanceFound = false;
+		AdmobAdAgent.OnReceiveAd = null;
+		AdmobAdAgent.OnFailedToReceiveAd = null;
+		AdmobAdAgent.OnReceiveAdInterstitial = null;
+		AdmobAdAgent.OnFailedToReceiveAdInterstitial = null;
+		AdmobAdAgent.OnDismissScreenInterstitial = null;
+		HAS.IAS.OnAdReceived = null;
 		Engine.LoadLevel(_scene);
 		Run(0.5f);
 	}

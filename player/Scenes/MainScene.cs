@@ -320,7 +320,7 @@ static class MainScene
 		rank.GO_Grid = Put(Go("GO_Grid", rank.UI_FriendList.gameObject).transform, 0, 330, 0.5f, 0.5f).gameObject;
 		rank.F_Prefab = FriendBox();
 		rank.BTN_Connect = Put(Button("BTN_Connect", rk, rk, "ConnectClicked", "Connect"), -300, -420);
-		rank.go_SBConnect = Put(Label("go_SBConnect", rk, "Connect for 500 coins!"), -300, -370).gameObject;
+		rank.go_SBConnect = Put(Label("go_SBConnect", rank.BTN_Connect.gameObject, "Connect for 500 coins!"), 0, 50).gameObject;
 		rank.BTN_Share = Put(Button("BTN_Share", rk, rk, "ShareClicked", "Share"), -100, -420);
 		rank.go_SBShare = Put(Label("go_SBShare", rk, "Share for 100 coins!", false), -100, -370).gameObject;
 		rank.UI_ScoreShared = Put(Add<UIPanel>("UI_ScoreShared", rk, false), -100, -420);

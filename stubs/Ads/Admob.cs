@@ -1,4 +1,4 @@
-// Stand-in for the AdMob plug-in (AdmobAd, AdmobAdAgent): banners and interstitials load at once; the banner draws nothing.
+// Stand-in for the AdMob plug-in (AdmobAd, AdmobAdAgent): banners and interstitials load at once and are printed when shown.
 using System;
 using UnityEngine;
 
@@ -33,10 +33,12 @@ public class AdmobAd
 
 	public void ShowBannerAd()
 	{
+		Debug.Log("AdMob banner shown");
 	}
 
 	public void HideBannerAd()
 	{
+		Debug.Log("AdMob banner hidden");
 	}
 
 	public void LoadInterstitialAd(bool testing)

@@ -7,7 +7,7 @@ namespace HAS
 {
 	public class IAS : MonoBehaviour
 	{
-		public static event EventHandler<FOG2.Events.EventAdArgs> OnAdReceived;
+		public static EventHandler<FOG2.Events.EventAdArgs> OnAdReceived;
 
 		public string m_androidPackgeName;
 		public int m_applicationId;

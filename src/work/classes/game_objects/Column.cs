@@ -87,6 +87,7 @@ public class Column {
 
             jwl.SetColumnRef(i_index);
             jwl.setJustCreated(true);
+            jwl.setFallComboNum(i_fallComboNum);
 
             if (a == left && b_Coin) {
                 jwl.SetCoin();
@@ -123,6 +124,11 @@ public class Column {
         i_heldMult = 1;
 
         if (_clear) {
+            for (int a = 0; a < list_Jewels.Count; a++) {
+                if (list_Jewels[a] != null && list_Jewels[a].GetMatchID() == -1) {
+                    list_Jewels[a].setFallComboNum(1);
+                }
+            }
             list_Jewels.Clear();
         }
     }

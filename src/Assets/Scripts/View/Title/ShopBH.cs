@@ -145,6 +145,7 @@ public class ShopBH : MonoBehaviour {
 				i++;
 			}
 		}
+		b_Full = i==0;
 		if (i!=a_Sections.Length) {
 			//si marca sumar
 			b_Empty = false;
