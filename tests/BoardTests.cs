@@ -1,13 +1,12 @@
 // J4-J11: the board, its fall, gems, coins, hint, power-ups and rainbow blast; then the rules they rest on.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class BoardTests
 {
-	// No match and no move: each row is the row above turned by two colours.
-	static readonly string[] a_Flat = { "01234560", "23456012", "45601234", "60123456", "12345601", "34560123", "56012345", "01234560" };
+	// No match; each row is the row above turned by two colours, but for one move in the bottom right (466 takes it away).
+	static readonly string[] a_Flat = { "01234560", "23456012", "45601234", "60123456", "12345601", "34560123", "56012355", "01234565" };
 
 	// Lays the flat board, then the cells given as colour * 100 + row * 10 + col.
 	static void Lay(params int[] _cells)
@@ -124,15 +123,16 @@ public class BoardTests
 		return Enumerable.Range(0, 64).Count(i => _f(_t, i / 8, i % 8));
 	}
 
-	// Puts a pearl beside the first cell with that mark and swipes it on, clearing that colour.
-	static string Pearl(Session _s, char _mark)
+	// Puts a pearl beside the first jewel that fits and swipes it on, clearing that colour.
+	static string Pearl(Session _s, System.Func<JewelBH, bool> _f)
 	{
-		string[] b = Board(_s);
-		int i = Enumerable.Range(0, 64).First(k => Cell(b, k / 8, k % 8)[1] == _mark), r = i / 8, c = i % 8, p = r < 7 ? r + 1 : r - 1;
+		JewelBH[,] g = Play.Grid();
+		int i = Enumerable.Range(0, 64).First(k => _f(g[k / 8, k % 8])), r = i / 8, c = i % 8, p = r < 7 ? r + 1 : r - 1;
 		Gem(p, c, JewelPowerUp.ColorMash);
 		return Go(_s, "wait 0.3", "swipe " + p + " " + c + (r < 7 ? " up" : " down"));
 	}
 
+	// J4: a full board with no match and three moves, then Start!, then the clock.
 	[Fact]
 	public void NewBoardFadesInThenStartRunsTheClock()
 	{
@@ -146,6 +146,7 @@ public class BoardTests
 		Assert.True(Before(shown, "TXT_Timer: 1:00", "MSG_Start/UI_Label: Start!", "TXT_Timer: 0:59"));
 	}
 
+	// J5: a swap that lines up nothing goes back; a plain three scores 300.
 	[Fact]
 	public void SwipeMatchesThreeOrSwapsBack()
 	{
@@ -156,6 +157,7 @@ public class BoardTests
 		Assert.Contains("UI_Score: 000300", s.Do("swipe 2 3 right", "wait 1"));
 	}
 
+	// J6: the jewel above the gap lands three rows down, the top refills, the rows below stay.
 	[Fact]
 	public void JewelsAboveFallAndNewOnesFillTheTop()
 	{
@@ -170,6 +172,7 @@ public class BoardTests
 		for (int r = 4; r < 8; r++) Assert.Equal(b[r], a[r]);
 	}
 
+	// J7: four in a row make a line gem; matching it clears its row (3 + 7 jewels).
 	[Fact]
 	public void FourMakesALineGemThatClearsItsRow()
 	{
@@ -183,6 +186,7 @@ public class BoardTests
 		Assert.Equal(before + 1000, Score(s));
 	}
 
+	// J8: 25 cleared jewels bring a coin worth 100; gems bring a x2 jewel that raises the multiplier.
 	[Fact]
 	public void ClearedJewelsBringACoinAndGemsAMultiplier()
 	{
@@ -192,16 +196,15 @@ public class BoardTests
 		Gem(3, 4, JewelPowerUp.Bomb);
 		Go(s, "wait 0.3", "swipe 3 3 right");
 		Assert.Equal(1, Count(Board(s), '$'));
-		Assert.Contains("Score/UI_Coins: 100", Pearl(s, '$'));
-		for (int i = 0; i < 3 && Count(Board(s), 'x') == 0; i++)
-		{
-			Lay(233, 241, 242, 244);
-			Go(s, "swipe 3 3 down");
-		}
-		Assert.Equal(1, Count(Board(s), 'x'));
-		Assert.Contains("Score/UI_Multiplier: x2", Pearl(s, 'x'));
+		Assert.Contains("Score/UI_Coins: 100", Pearl(s, j => j.hasCoin()));
+		Lay(233, 241, 242, 244);
+		Go(s, "swipe 3 3 down");
+		Lay(116, 124, 125, 127);
+		Assert.Contains("/UI_Label: x2", Go(s, "swipe 1 6 down"));
+		Assert.Contains("Score/UI_Multiplier: x2", Pearl(s, j => j.getHeldMult() > 1));
 	}
 
+	// J9: the hint marks a movable jewel; with no move left a new board keeps the gem and the coin.
 	[Fact]
 	public void HintMarksAMovableJewelAndNoMoveDealsANewBoard()
 	{
@@ -209,7 +212,7 @@ public class BoardTests
 		s.Do("click HUD/UI_MainGameHUD/BTN_Hint", "wait 0.2");
 		Vector3 p = Play.Find<JWLManager>().transform.Cast<Transform>().Last(t => t.name == "Hint(Clone)").localPosition;
 		Assert.True(Movable(Types(Board(s)), Mathf.RoundToInt((155 - p.y) / 45), Mathf.RoundToInt((p.x + 155) / 45)));
-		Lay(300, 310, 321);
+		Lay(300, 310, 321, 466);
 		Gem(5, 5, JewelPowerUp.LineH);
 		Play.Grid()[6, 6].SetCoin();
 		string o = s.Do("wait 0.5", "swipe 2 1 left") + Run(s, 5);
@@ -220,6 +223,7 @@ public class BoardTests
 		Assert.True(Cells(Types(b), Movable) >= 3);
 	}
 
+	// J10: each banner, then a random gem, the x2 multiplier and a random pearl.
 	[Fact]
 	public void DiceX2AndPearlShowTheirBannersThenAct()
 	{
@@ -231,6 +235,7 @@ public class BoardTests
 		Assert.Equal(1, Count(b, '@'));
 	}
 
+	// J10: the bomb button blows every jewel, deals a new board and the clock goes on.
 	[Fact]
 	public void SuperBombBlowsEveryJewelAndDealsANewBoard()
 	{
@@ -245,6 +250,7 @@ public class BoardTests
 		Assert.Contains("TXT_Timer", Run(s, 2));
 	}
 
+	// J10: the freeze button stops the clock for ten seconds.
 	[Fact]
 	public void TimeFreezeStopsTheClockTenSeconds()
 	{
@@ -256,6 +262,7 @@ public class BoardTests
 		Assert.Contains("TXT_Timer", Run(s, 2));
 	}
 
+	// J10: a smash bombs 3x3, a smashed bomb gem bombs 5x5, and the third smash takes the button away.
 	[Fact]
 	public void HammerSmashesThreeTimesAndUpgradesAGem()
 	{
@@ -271,12 +278,14 @@ public class BoardTests
 		Lay();
 		Gem(4, 4, JewelPowerUp.Bomb);
 		before = Score(s);
-		s.Do("click HUD/BTN_Hammer", "wait 0.2", "tap 4 4", "wait 0.5");
+		Assert.Contains("BTN_Hammer/Label: x1", s.Do("click HUD/BTN_Hammer", "wait 0.2", "tap 4 4", "wait 0.5"));
 		Assert.Equal(before + 2500, Score(s));
+		Go(s);
 		Go(s, "click HUD/BTN_Hammer", "wait 0.2", "tap 2 2");
 		Assert.DoesNotContain("HUD/BTN_Hammer", s.Do("buttons"));
 	}
 
+	// J10: with Golden Hand a swap that matches nothing stays.
 	[Fact]
 	public void GoldenHandKeepsASwapThatMatchesNothing()
 	{
@@ -291,6 +300,7 @@ public class BoardTests
 		Assert.Equal(Cell(b, 0, 1), Cell(a, 0, 0));
 	}
 
+	// J11: the hammer on a pearl brings vortex and balloon; its tap scores 10000 x2 and deals a new board.
 	[Fact]
 	public void HammerOnAPearlBringsTheBalloonWorthTenThousandTimesTheMultiplier()
 	{
@@ -299,16 +309,17 @@ public class BoardTests
 		string[] b = Board(s);
 		int i = Enumerable.Range(0, 64).First(k => Cell(b, k / 8, k % 8) == "@@");
 		JWLManager m = Play.Find<JWLManager>();
+		JewelBH[] old = Play.Grid().Cast<JewelBH>().ToArray();
 		string o = s.Do("click HUD/BTN_Hammer", "wait 0.2", "tap " + i / 8 + " " + i % 8) + Run(s, 2.5f);
 		Assert.Contains("RB_Balloon/UI_Inst: Tap the balloon!", o);
 		Assert.True(m.ps_RVortex.gameObject.activeSelf);
-		JewelBH[] old = Play.Grid().Cast<JewelBH>().ToArray();
 		Assert.Contains("UI_Score: 020000", s.Do("click JWLManager/RB_Balloon") + Run(s, 6));
 		Assert.All(old, j => Assert.True(j == null));
 		Assert.Equal(0, Count(Board(s), '.'));
 		Assert.False(m.RB_Balloon.gameObject.activeSelf || m.ps_RVortex.gameObject.activeSelf);
 	}
 
+	// J11: two pearls swapped bring the balloon.
 	[Fact]
 	public void TwoPearlsSwappedBringTheBalloon()
 	{
@@ -320,6 +331,7 @@ public class BoardTests
 		Assert.Contains("UI_Score: 010000", s.Do("click JWLManager/RB_Balloon") + Run(s, 1));
 	}
 
+	// Rule: 4 across or down makes a line gem, an L a bomb, a T a cross, 5 a pearl.
 	[Fact]
 	public void ShapesMakeLineCrossBombOrPearl()
 	{
@@ -337,15 +349,16 @@ public class BoardTests
 			Lay(c.Item1);
 			Go(s, c.Item2);
 			string[] b = Board(s);
-			Assert.True(1 == Count(b, c.Item3), c.Item2 + " " + c.Item3 + "\n" + string.Join("\n", b));
+			Assert.Equal(1, Count(b, c.Item3));
 			Assert.Equal(1, "-|+*@".Sum(m => Count(b, m)));
 		}
 	}
 
+	// Rule: the mix of two gems, either way round.
 	[Fact]
 	public void PowerMixTableIsTheSameBothWays()
 	{
-		Session s = Play.InGame(1);
+		Play.InGame(1);
 		JWLScanner scan = Play.Find<JWLScanner>();
 		JewelPowerUp[] g = { JewelPowerUp.Bomb, JewelPowerUp.LineH, JewelPowerUp.LineV, JewelPowerUp.Cross, JewelPowerUp.ColorMash };
 		string[] mix =
@@ -360,6 +373,7 @@ public class BoardTests
 			for (int j = 0; j < 5; j++) Assert.Equal(mix[i].Split(' ')[j], scan.GetPowerMix(g[i], g[j]).ToString());
 	}
 
+	// Rule: FixLayout takes away every match and, with under three moves, deals again.
 	[Fact]
 	public void FixLayoutLeavesNoMatchAndThreeMoves()
 	{
@@ -370,13 +384,14 @@ public class BoardTests
 		int[,] t = Types(Board(s));
 		Assert.Equal(0, Cells(t, InLine));
 		Assert.True(Cells(t, Movable) >= 3);
-		Lay();
+		Lay(466);
 		scan.FixLayout(Play.Grid().Cast<JewelBH>().ToList());
 		t = Types(Board(s));
 		Assert.Equal(0, Cells(t, InLine));
 		Assert.True(Cells(t, Movable) >= 3);
 	}
 
+	// Rule: a match of new or fallen jewels scores double; a later swap of fallen jewels scores plain.
 	[Fact]
 	public void FallingJewelsMatchWithAHigherComboThenSwapsScorePlain()
 	{

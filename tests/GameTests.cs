@@ -1,6 +1,5 @@
 // J12-J14, J17: pause, time up and game over, ranking, ads.
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -102,18 +101,15 @@ public class GameTests
 		Assert.DoesNotContain("HUD/Ranking/", o);
 	}
 
-	// The banner, the interstitial and the in-house banner load at the title; removing ads hides the banner.
+	// The banner shows once the banner, the interstitial and the in-house banner have loaded; removing ads hides it.
 	[Fact]
 	public void AdsLoadAtTitleAndInterstitialPrecedesGame()
 	{
 		Session s = new Session();
-		AdManager ad = Play.Find<AdManager>();
-		bool F(string _n) => (bool)typeof(AdManager).GetField(_n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ad);
-		Assert.True(F("b_BLoaded") && F("b_ILoaded") && F("b_LocalLoaded") && F("b_AMBnrOnScreen"));
+		Assert.Contains("AdMob banner shown", s.Flush());
 		string o = s.Do("click Title/BTN_Start", "wait 1", "click Shop/BTN_Start", "wait 1");
 		Assert.Single(Regex.Matches(o, AD));
-		Assert.True(F("b_AMBnrOnScreen"));
-		ad.DisableAds();
-		Assert.False(F("b_AMBnrOnScreen"));
+		Play.Find<AdManager>().DisableAds();
+		Assert.Contains("AdMob banner hidden", s.Flush());
 	}
 }

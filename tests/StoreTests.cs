@@ -1,5 +1,4 @@
 // J16: the coin store on Google Play and on Amazon: prices, unpaid and paid purchases, redeem.
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -27,11 +26,6 @@ public class StoreTests
 		PurchaseListener.queryInventory();
 		foreach (GooglePurchase p in PurchaseListener.a_Purchases) GoogleIAB.consumeProduct(p.productId);
 		PurchaseListener.b_QueryY = PurchaseListener.b_ConsumeY = PurchaseListener.b_ConsumeN = false;
-	}
-
-	static bool Banner()
-	{
-		return (bool)typeof(AdManager).GetField("b_AMBnrOnScreen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Play.Find<AdManager>());
 	}
 
 	[Fact]
@@ -80,15 +74,14 @@ public class StoreTests
 		{
 			string shown;
 			Session s = Store(out shown);
-			Assert.True(Banner());
 			GoogleIAB.SetPaying(true);
 			Assert.Contains("UI_FrontLabel: Successfully bought! Thank you!", s.Do(Buy(3), "wait 1"));
 			shown = s.Do(OK, "wait 1");
 			Assert.Contains("GA Quality: IAPAcquired: GPlay 300,000 Coins", shown);
 			Assert.Contains("Profile/UI_CoinPanel/UI_Coins: 300000", shown);
 			Assert.Contains("ExtrasShop/UI_Window/go_NoAds: Ads removed. Thank you!", shown);
+			Assert.Contains("AdMob banner hidden", shown);
 			Assert.Contains("AdState = 1", s.Do("prefs"));
-			Assert.False(Banner());
 		}
 		finally
 		{

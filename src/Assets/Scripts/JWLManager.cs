@@ -448,7 +448,7 @@ public class JWLManager : MonoBehaviour {
 
                             int mult=1;
 
-                            if(i_BigMatchCounter==3){
+                            if(i_BigMatchCounter>=3){
                                 i_BigMatchCounter=0;
                                 if(!b_MultiplierOnScreen){
                                     b_MultiplierOnScreen=true;
