@@ -58,7 +58,7 @@ public class Session
 			case "board": str_Out.Append(Board()); break;
 			case "labels": foreach (var kv in Labels()) str_Out.AppendLine(kv.Key + ": " + kv.Value); break;
 			case "buttons": foreach (GameObject go in All().Where(g => Touchable(g) && g.GetComponent<JewelBH>() == null)) str_Out.AppendLine(Path(go)); break;
-			case "prefs": foreach (string k in PlayerPrefs.Keys().OrderBy(k => k, StringComparer.Ordinal)) str_Out.AppendLine(k + " = " + PlayerPrefs.Value(k)); break;
+			case "prefs": foreach (string k in PlayerPrefs.Keys().OrderBy(k => k, StringComparer.Ordinal)) str_Out.AppendLine(k + " = " + Short(PlayerPrefs.Value(k).ToString())); break;
 			default: str_Out.AppendLine("unknown command: " + w[0]); break;
 			}
 		}
@@ -67,6 +67,12 @@ public class Session
 			str_Out.AppendLine("usage: click PATH | tap ROW COL | swipe ROW COL up|down|left|right | wait SECONDS | board | labels | buttons | prefs | quit");
 		}
 		return Flush();
+	}
+
+	// A long saved value, such as a picture, shortened to its start and length.
+	static string Short(string _s)
+	{
+		return _s.Length <= 60 ? _s : _s.Substring(0, 40) + "... (" + _s.Length + " characters)";
 	}
 
 	public void Run(float _seconds)

@@ -13,16 +13,8 @@ namespace Prime31
 
 	public class P31Error
 	{
-		public string message;
-
 		public P31Error(string message)
 		{
-			this.message = message;
-		}
-
-		public override string ToString()
-		{
-			return message;
 		}
 	}
 

@@ -7,8 +7,7 @@ namespace UnityEngine
 	{
 		public static bool Offline;	// not Unity's: the connectivity calls answer "not connected"
 
-		readonly string className;
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public AndroidJavaObject(string className, params object[] args) { }
 
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
@@ -27,8 +26,6 @@ namespace UnityEngine
 			};
 			return r is T t ? t : default;
 		}
-
-		public override string ToString() => className;
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

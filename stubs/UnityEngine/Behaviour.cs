@@ -7,7 +7,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
 	public class Behaviour : Component
 	{
@@ -17,7 +16,6 @@ namespace UnityEngine
 			get => m_enabled;
 			set { if (m_enabled == value) return; m_enabled = value; if (this is MonoBehaviour mb) Engine.EnabledChanged(mb); }
 		}
-		public bool isActiveAndEnabled => m_enabled && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -25,38 +23,31 @@ namespace UnityEngine
 		internal bool awoken, started, onEnabled;
 		internal readonly List<Coroutine> routines = new List<Coroutine>();
 
-		public static void print(object message) => Debug.Log(message);
-
-		public Coroutine StartCoroutine(IEnumerator routine) => Run(routine, null);
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			var m = Engine.Method(GetType(), methodName, value == null ? 0 : 1);
-			if (m == null) { Engine.Log("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return Run((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
-		}
-
-		Coroutine Run(IEnumerator routine, string method)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!go.activeInHierarchy)
 			{
 				Engine.Log("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = this, root = routine, method = method };
+			var c = new Coroutine();
 			c.stack.Push(routine);
 			routines.Add(c);
 			c.Step();
 			return c;
 		}
 
-		public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
-		public void StopCoroutine(IEnumerator routine) => Stop(c => c.root == routine);
-		public void StopCoroutine(Coroutine routine) => Stop(c => c == routine);
-		public void StopAllCoroutines() => Stop(c => true);
-		void Stop(Predicate<Coroutine> which)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			foreach (var c in routines) if (which(c)) c.done = true;
-			routines.RemoveAll(c => c.done);
+			var m = Engine.Method(GetType(), methodName, 0);
+			if (m == null) { Engine.Log("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			return StartCoroutine((IEnumerator)m.Invoke(this, null));
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (var c in routines) c.done = true;
+			routines.Clear();
 		}
 
 		internal void ResumeCoroutines()
@@ -78,9 +69,6 @@ namespace UnityEngine
 	// A running coroutine: a stack of iterators (a yielded IEnumerator runs nested), resumed once a frame.
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal double until;

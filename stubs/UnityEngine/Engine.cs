@@ -36,7 +36,6 @@ namespace UnityEngine
 				return;
 			}
 			foreach (var root in Roots) if (!root.keep) Kill(root);
-			Application.loadedLevelName = name;
 			Application.loadedLevel = Scenes.Keys.ToList().IndexOf(name);
 			building = true;
 			try { Scenes[name](); }
@@ -76,7 +75,6 @@ namespace UnityEngine
 			Time.deltaTime = 0;
 			Time.frameCount = 0;
 			Application.loadedLevel = 0;
-			Application.loadedLevelName = "";
 		}
 
 		internal static void RequestLevel(string name) => pendingLevel = name;
@@ -200,21 +198,12 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		static string Text(object message) => message == null ? "Null" : message.ToString();
-		public static void Log(object message) => Engine.Log(Text(message));
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) => Engine.Log(Text(message));
-		public static void LogError(object message) => Engine.Log(Text(message));
-		public static void LogException(Exception exception) => Engine.LogException(exception);
+		public static void Log(object message) => Engine.Log(message == null ? "Null" : message.ToString());
 	}
-
-	public enum RuntimePlatform { Android = 11 }
 
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; }
-		public static string loadedLevelName { get; internal set; } = "";
-		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static void LoadLevel(string name) => Engine.RequestLevel(name);
 		public static void OpenURL(string url) => Engine.Log("OpenURL: " + url);
 	}
@@ -225,14 +214,10 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> data = new Dictionary<string, object>();
 		public static int GetInt(string key, int defaultValue = 0) => data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 		public static void SetInt(string key, int value) => data[key] = value;
-		public static float GetFloat(string key, float defaultValue = 0) => data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-		public static void SetFloat(string key, float value) => data[key] = value;
 		public static string GetString(string key, string defaultValue = "") => data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetString(string key, string value) => data[key] = value;
-		public static bool HasKey(string key) => data.ContainsKey(key);
 		public static void DeleteKey(string key) => data.Remove(key);
 		public static void DeleteAll() => data.Clear();
-		public static void Save() { }
 		public static IEnumerable<string> Keys() => data.Keys.ToList();
 		public static object Value(string key) => data.TryGetValue(key, out var v) ? v : null;
 	}

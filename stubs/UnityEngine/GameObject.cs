@@ -43,18 +43,15 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Component AddComponent(Type type)
+		public T AddComponent<T>() where T : Component
 		{
-			var c = AddRaw(type);
+			var c = (T)AddRaw(typeof(T));
 			if (c is MonoBehaviour mb && activeInHierarchy && !asset && !Engine.building) Engine.Wake(mb);
 			return c;
 		}
-		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-		public Component GetComponent(Type type) => comps.Find(type.IsInstanceOfType);
 		public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
 		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in comps) if (c is T t) l.Add(t); return l.ToArray(); }
-		public T GetComponentInChildren<T>() { var a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default; }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var l = new List<T>();
@@ -73,7 +70,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 			=> Messages.Send(this, methodName, parameter, options, true);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 
 		// A name, or a "A/B" path matched against the ends of active scene objects' paths ("/A/B" from a root).
 		public static GameObject Find(string name)
@@ -105,17 +101,10 @@ namespace UnityEngine
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Collider collider => GetComponent<Collider>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, parameter, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, null, options);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -127,46 +116,30 @@ namespace UnityEngine
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
 
-		// Keeps the local values (what the callers expect); SetParent(p) keeps the world ones, as in Unity.
-		public Transform parent { get => m_parent; set => SetParent(value, false); }
-
-		public void SetParent(Transform p) => SetParent(p, true);
-		public void SetParent(Transform p, bool worldPositionStays)
+		// Keeps the local values (what the callers expect), where Unity keeps the world ones.
+		public Transform parent
 		{
-			Vector3 pos = position, scale = lossyScale;
-			Quaternion rot = rotation;
-			bool was = go.activeInHierarchy;
-			m_parent?.kids.Remove(this);
-			m_parent = p;
-			p?.kids.Add(this);
-			if (worldPositionStays)
+			get => m_parent;
+			set
 			{
-				position = pos; rotation = rot;
-				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				bool was = go.activeInHierarchy;
+				m_parent?.kids.Remove(this);
+				m_parent = value;
+				value?.kids.Add(this);
+				if (value != null && value.go.asset) Engine.MarkAsset(go);
+				if (was != go.activeInHierarchy) Engine.ActiveChanged(go);
 			}
-			if (p != null && p.go.asset) Engine.MarkAsset(go);
-			if (was != go.activeInHierarchy) Engine.ActiveChanged(go);
 		}
-
-		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
 		public Vector3 position
 		{
 			get => m_parent == null ? localPosition : m_parent.TransformPoint(localPosition);
 			set => localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
 		}
-		public Quaternion rotation
-		{
-			get => m_parent == null ? localRotation : m_parent.rotation * localRotation;
-			set => localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
-		}
+		public Quaternion rotation => m_parent == null ? localRotation : m_parent.rotation * localRotation;
 		public Vector3 lossyScale => m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale);
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -178,9 +151,9 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(localRotation) * ((m_parent == null ? p : m_parent.InverseTransformPoint(p)) - localPosition);
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
+		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
 		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
-		public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
 
 		public int childCount => kids.Count;
 		public Transform GetChild(int index) => kids[index];

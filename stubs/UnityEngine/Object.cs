@@ -21,15 +21,9 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
-		public static Object Instantiate(Object original) => Serial.Clone(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)Serial.Clone(original);
 		public static void Destroy(Object obj, float t = 0) => Engine.ScheduleDestroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.Kill(obj);
-		public static void DontDestroyOnLoad(Object target)
-		{
-			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.keep = true;
-		}
+		public static void DontDestroyOnLoad(Object target) => ((GameObject)target).keep = true;
 	}
 
 	// Which fields Unity serializes, their defaults on a new component, and the copy Instantiate makes.

@@ -3,13 +3,13 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
 	public static class Screen
 	{
 		public static int width => 480;
 		public static int height => 800;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+		public static ScreenOrientation orientation => ScreenOrientation.Portrait;
 	}
 
 	public class Camera : Behaviour { }
@@ -31,7 +31,6 @@ namespace UnityEngine
 		public bool isPlaying => until > Engine.now;
 		public void Play() => PlayDelayed(0);
 		public void PlayDelayed(float delay) => until = clip == null ? 0 : loop ? double.MaxValue : Engine.now + delay + clip.length;
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
 		public void Stop() => until = 0;
 	}
 
@@ -64,8 +63,7 @@ namespace UnityEngine
 	{
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
-		public Vector3 force { get; private set; }	// not Unity's: the sum of the forces added (there is no physics)
-		public void AddForce(Vector3 f) => force += f;
+		public void AddForce(Vector3 force) { }	// there is no physics
 	}
 
 	public class Collider : Component
@@ -77,21 +75,20 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; } = Vector3.one;
-		public Vector3 center { get; set; }
 		public override Bounds bounds
 		{
 			get
 			{
 				Vector3 s = Vector3.Scale(size, transform.lossyScale);
-				return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+				return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
 			}
 		}
 	}
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 	}
 
 	// Pixels are 4 bytes each; EncodeToPNG writes "T2D", width, height and the pixels, which LoadImage reads back.
@@ -121,26 +118,15 @@ namespace UnityEngine
 				Array.Copy(data, 11, pixels, 0, pixels.Length);
 				return true;
 			}
-			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-			{
-				Resize(BigEndian(data, 16), BigEndian(data, 20));	// a real PNG: its size from the header, blank pixels
-				return true;
-			}
 			return false;
 		}
-
-		static int BigEndian(byte[] d, int i) => d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3];
 	}
 
 	// Nothing is fetched: the request is done at once and holds a blank picture.
-	public class WWW : IDisposable
+	public class WWW
 	{
-		public WWW(string url) { this.url = url; }
-		public string url { get; }
-		public bool isDone => true;
-		public string error => null;
+		public WWW(string url) { }
 		public Texture2D texture { get; } = new Texture2D(50, 50);
-		public void Dispose() { }
 	}
 
 	[Serializable]
@@ -157,7 +143,6 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static bool Button(Rect position, string text) => false;
 		public static bool Button(Rect position, string text, GUIStyle style) => false;
 	}
 }

@@ -8,8 +8,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType
 	{
-		linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInBack, easeOutBack, easeOutElastic
+		easeInQuad, easeOutExpo, easeInBack, easeOutBack, easeOutElastic
 	}
 
 	enum Kind { Value, Move, Scale, ScaleBy, Shake, Stab, Audio }
@@ -37,11 +36,10 @@ public class iTween : MonoBehaviour
 	public static void ScaleBy(GameObject target, Hashtable args) { Launch(target, args, Kind.ScaleBy); }
 	public static void ShakePosition(GameObject target, Hashtable args) { Launch(target, args, Kind.Shake); }
 	public static void Stab(GameObject target, Hashtable args) { Launch(target, args, Kind.Stab); }
-	public static void AudioTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Audio); }
 
 	public static void AudioTo(GameObject target, float volume, float pitch, float time)
 	{
-		AudioTo(target, Hash("volume", volume, "pitch", pitch, "time", time));
+		Launch(target, Hash("volume", volume, "pitch", pitch, "time", time), Kind.Audio);
 	}
 
 	// Sets the given scale now and tweens back to the scale the object had.
@@ -72,7 +70,7 @@ public class iTween : MonoBehaviour
 		else if (kind == Kind.Stab)
 		{
 			AudioClip clip = h["audioclip"] as AudioClip;
-			t.time = clip == null ? 0f : clip.length / (h.ContainsKey("pitch") ? F(h["pitch"]) : 1f);
+			t.time = clip == null ? 0f : clip.length;
 		}
 		else t.time = 1f;
 	}
@@ -174,8 +172,6 @@ public class iTween : MonoBehaviour
 			case Kind.Stab:
 				source = GetComponent<AudioSource>();
 				if (source == null) source = gameObject.AddComponent<AudioSource>();
-				if (args.ContainsKey("volume")) source.volume = F(args["volume"]);
-				if (args.ContainsKey("pitch")) source.pitch = F(args["pitch"]);
 				source.clip = args["audioclip"] as AudioClip;
 				source.Play();
 				break;
@@ -234,14 +230,12 @@ public class iTween : MonoBehaviour
 		if (name == null) return;
 		GameObject target = args.ContainsKey(key + "target") ? (GameObject)args[key + "target"] : gameObject;
 		if (target == null) return;
-		if (args.ContainsKey(key + "params")) value = args[key + "params"];
-		else if (kind != Kind.Value || key != "onupdate")
+		if (kind != Kind.Value || key != "onupdate")
 		{
 			target.SendMessage(name, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
-		else value = ConvertFor(target, name, value);
-		target.SendMessage(name, value, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage(name, ConvertFor(target, name, value), SendMessageOptions.DontRequireReceiver);
 	}
 
 	static object ConvertFor(GameObject target, string name, object value)
@@ -252,13 +246,6 @@ public class iTween : MonoBehaviour
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (m.Name == name && m.GetParameters().Length == 1) { want = m.GetParameters()[0].ParameterType; break; }
 		if (want == typeof(int) && value is float) return (int)Math.Round((float)value);
-		if (want == typeof(double) && value is float) return (double)(float)value;
-		if (want == typeof(Vector4) && value is Color)
-		{
-			Color c = (Color)value;
-			return new Vector4(c.r, c.g, c.b, c.a);
-		}
-		if (want == typeof(Vector2) && value is Vector3) return new Vector2(((Vector3)value).x, ((Vector3)value).y);
 		return value;
 	}
 
@@ -268,15 +255,6 @@ public class iTween : MonoBehaviour
 		switch (e)
 		{
 			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return t * (2f - t);
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-			case EaseType.easeInCubic: return t * t * t;
-			case EaseType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-			case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-			case EaseType.easeInSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
-			case EaseType.easeOutSine: return MathF.Sin(t * MathF.PI / 2f);
-			case EaseType.easeInOutSine: return (1f - MathF.Cos(t * MathF.PI)) / 2f;
-			case EaseType.easeInExpo: return t <= 0f ? 0f : MathF.Pow(2f, 10f * (t - 1f));
 			case EaseType.easeOutExpo: return 1f - MathF.Pow(2f, -10f * t);
 			case EaseType.easeInBack: return t * t * ((s + 1f) * t - s);
 			case EaseType.easeOutBack: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
