@@ -60,11 +60,6 @@ static class Build
 		return new Texture2D(50, 50);
 	}
 
-	public static Vector3 At(float x, float y)
-	{
-		return new Vector3(x, y, 0);
-	}
-
 	// Places c's object at (x, y) in its parent with the given scale.
 	public static T Put<T>(T c, float x, float y, float sx = 1, float sy = 1) where T : Component
 	{
