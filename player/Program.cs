@@ -7,7 +7,7 @@ static class Program
 	{
 		string scene = "Intro", fb = null;
 		int seed = Environment.TickCount;
-		bool amazon = false, offline = false;
+		bool amazon = false, offline = false, noFill = false;
 		for (int i = 0; i < _args.Length; i++)
 		{
 			switch (_args[i])
@@ -16,10 +16,11 @@ static class Program
 			case "--amazon": amazon = true; break;
 			case "--fb": fb = _args[++i]; break;
 			case "--offline": offline = true; break;
+			case "--no-fill": noFill = true; break;
 			default: scene = _args[i]; break;
 			}
 		}
-		Session session = new Session(scene, seed, amazon, fb, offline);
+		Session session = new Session(scene, seed, amazon, fb, offline, noFill);
 		Console.Write(session.Flush());
 		string line;
 		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")

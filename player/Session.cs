@@ -14,7 +14,7 @@ public class Session
 	Dictionary<string, string> l_Shown = new Dictionary<string, string>();
 
 	// Starts a scene afresh: a new engine, empty PlayerPrefs and the given settings.
-	public Session(string _scene = "Intro", int _seed = 1, bool _amazon = false, string _fbAccount = null, bool _offline = false)
+	public Session(string _scene = "Intro", int _seed = 1, bool _amazon = false, string _fbAccount = null, bool _offline = false, bool _noFill = false)
 	{
 		Engine.Reset();
 		Engine.Log = _s => str_Out.AppendLine(_s);
@@ -30,6 +30,7 @@ public class Session
 		MainScene.Amazon = _amazon;
 		Prime31.FacebookAndroid.Account = _fbAccount;
 		AndroidJavaObject.Offline = _offline;
+		AdmobAd.NoFill = _noFill;
 		Helper.InternetConnection.check();
 		AdManager.b_InstanceFound = false;
 		AdmobAdAgent.OnReceiveAd = null;
@@ -99,9 +100,13 @@ public class Session
 	void Touch(GameObject _go, bool _click)
 	{
 		if (_go == null) return;
-		_go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		_go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		if (_click) _go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		if (Engine.GUIButtons.Contains(_go)) Engine.GUITap = _go;
+		else
+		{
+			_go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			_go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			if (_click) _go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
 		Engine.Frame(FRAME);
 	}
 
@@ -142,7 +147,8 @@ public class Session
 		return All().Select(g => g.GetComponent<JWLManager>()).FirstOrDefault(m => m != null);
 	}
 
-	// The 8x8 grid: each jewel's colour digit, then a mark: - | line, + cross, * bomb, @ pearl, $ coin, x multiplier.
+	// The 8x8 grid: each jewel's colour digit, then a mark: - | line, + cross, * bomb, @ pearl, $ coin, x multiplier;
+	// then the cell each hint marker on screen points at.
 	string Board()
 	{
 		JWLManager mgr = Manager();
@@ -150,8 +156,7 @@ public class Session
 		string[,] cells = new string[8, 8];
 		foreach (JewelBH j in mgr.GetComponentsInChildren<JewelBH>())
 		{
-			Vector3 p = j.transform.localPosition;
-			int c = Mathf.RoundToInt((p.x + 155) / 45f), r = Mathf.RoundToInt((155 - p.y) / 45f);
+			int r = Row(j.transform), c = Col(j.transform);
 			if (r < 0 || r > 7 || c < 0 || c > 7 || j.IsGone() || j.IsFalling()) continue;
 			string mark = j.hasCoin() ? "$" : j.getHeldMult() > 1 ? "x" : " ";
 			switch (j.getPowerUp())
@@ -171,8 +176,14 @@ public class Session
 			for (int c = 0; c < 8; c++) sb.Append(' ').Append(cells[r, c] ?? ". ");
 			sb.AppendLine();
 		}
+		foreach (Transform t in mgr.transform)
+			if (t.name == mgr.m_VFX.m_Hint.name + "(Clone)" && Visible(t.gameObject, 1)) sb.AppendLine("hint: " + Row(t) + " " + Col(t));
 		return sb.ToString();
 	}
+
+	// The board cell that a thing placed in the board stands on.
+	static int Row(Transform _t) => Mathf.RoundToInt((155 - _t.localPosition.y) / 45f);
+	static int Col(Transform _t) => Mathf.RoundToInt((_t.localPosition.x + 155) / 45f);
 
 	Dictionary<string, string> Labels()
 	{
@@ -188,11 +199,11 @@ public class Session
 		return d;
 	}
 
-	// What a touch can reach: a visible object with an enabled collider.
+	// What a touch can reach: a visible object with an enabled collider, or one whose OnGUI drew a button.
 	static bool Touchable(GameObject _go)
 	{
 		Collider box = _go.GetComponent<Collider>();
-		return box != null && box.enabled && Visible(_go, 1);
+		return (box != null && box.enabled || Engine.GUIButtons.Contains(_go)) && Visible(_go, 1);
 	}
 
 	// Active, not scaled to nothing, not faded out, and within the screen.

@@ -209,9 +209,10 @@ public class BoardTests
 	public void HintMarksAMovableJewelAndNoMoveDealsANewBoard()
 	{
 		Session s = Play.InGame(1);
-		s.Do("click HUD/UI_MainGameHUD/BTN_Hint", "wait 0.2");
-		Vector3 p = Play.Find<JWLManager>().transform.Cast<Transform>().Last(t => t.name == "Hint(Clone)").localPosition;
-		Assert.True(Movable(Types(Board(s)), Mathf.RoundToInt((155 - p.y) / 45), Mathf.RoundToInt((p.x + 155) / 45)));
+		Assert.DoesNotContain("hint:", s.Do("board"));
+		string hint = s.Do("click HUD/UI_MainGameHUD/BTN_Hint", "wait 0.2", "board").Split('\n').Single(l => l.StartsWith("hint: "));
+		int[] h = hint.Substring(6).Split(' ').Select(int.Parse).ToArray();
+		Assert.True(Movable(Types(Board(s)), h[0], h[1]));
 		Lay(300, 310, 321, 466);
 		Gem(5, 5, JewelPowerUp.LineH);
 		Play.Grid()[6, 6].SetCoin();

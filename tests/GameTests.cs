@@ -112,4 +112,16 @@ public class GameTests
 		Play.Find<AdManager>().DisableAds();
 		Assert.Contains("AdMob banner hidden", s.Flush());
 	}
+
+	// Where AdMob doesn't fill, the in-house banner shows and a tap opens its advert; a game starts with no interstitial.
+	[Fact]
+	public void InHouseBannerShowsWhereAdMobDoesNotFill()
+	{
+		Session s = new Session(_noFill: true);
+		Assert.Contains("Ads/LocalAd", s.Do("wait 2", "buttons"));
+		Assert.Contains("OpenURL: https://example.com/ads/1", s.Do("click Ads/LocalAd"));
+		string o = s.Do("click Title/BTN_Start", "wait 1", "click Shop/BTN_Start", "wait 8");
+		Assert.DoesNotContain(AD, o);
+		Assert.Contains("HUD/UI_MainGameHUD/Timer/TXT_Timer: 0:5", o);
+	}
 }

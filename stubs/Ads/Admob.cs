@@ -1,4 +1,5 @@
-// Stand-in for the AdMob plug-in (AdmobAd, AdmobAdAgent): banners and interstitials load at once and are printed when shown.
+// Stand-in for the AdMob plug-in (AdmobAd, AdmobAdAgent): banners and interstitials load at once and are printed when shown,
+// or fail to load where NoFill is set.
 using System;
 using UnityEngine;
 
@@ -17,6 +18,9 @@ public class AdmobAd
 
 	static readonly AdmobAd instance = new AdmobAd();
 
+	// Non-AdMob: the player's no-fill option; every load then fails.
+	public static bool NoFill;
+
 	public static AdmobAd Instance()
 	{
 		return instance;
@@ -24,7 +28,8 @@ public class AdmobAd
 
 	public void LoadBannerAd(BannerAdType type, AdLayout layout, bool testing)
 	{
-		AdmobAdAgent.OnReceiveAd?.Invoke();
+		if (NoFill) AdmobAdAgent.OnFailedToReceiveAd?.Invoke("No fill: no banner to show");
+		else AdmobAdAgent.OnReceiveAd?.Invoke();
 	}
 
 	public void RepositionBannerAd(AdLayout layout)
@@ -43,7 +48,8 @@ public class AdmobAd
 
 	public void LoadInterstitialAd(bool testing)
 	{
-		AdmobAdAgent.OnReceiveAdInterstitial?.Invoke();
+		if (NoFill) AdmobAdAgent.OnFailedToReceiveAdInterstitial?.Invoke("No fill: no interstitial to show");
+		else AdmobAdAgent.OnReceiveAdInterstitial?.Invoke();
 	}
 
 	public void ShowInterstitialAd()

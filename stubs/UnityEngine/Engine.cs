@@ -17,6 +17,12 @@ namespace UnityEngine
 		internal static double now;
 		static readonly List<(Object obj, double at)> doomed = new List<(Object, double)>();
 		static string pendingLevel;
+		static MonoBehaviour drawingGUI;	// the behaviour whose OnGUI is running
+		static HashSet<GameObject> drawnButtons = new HashSet<GameObject>();
+
+		// The objects whose OnGUI drew a button in the last frame, and a tap the player made on one, taken by its next GUI.Button.
+		public static HashSet<GameObject> GUIButtons { get; private set; } = new HashSet<GameObject>();
+		public static GameObject GUITap;
 
 		public static List<GameObject> Roots => objects.Where(g => !g.asset && g.transform.m_parent == null).ToList();
 
@@ -59,7 +65,11 @@ namespace UnityEngine
 			foreach (var mb in all)
 				if (!mb.destroyed && mb.routines.Count > 0) mb.ResumeCoroutines();
 			foreach (var mb in all)
-				if (Running(mb) && mb.started) Call(mb, "OnGUI");
+				if (Running(mb) && mb.started) { drawingGUI = mb; Call(mb, "OnGUI"); }
+			drawingGUI = null;
+			GUIButtons = drawnButtons;
+			drawnButtons = new HashSet<GameObject>();
+			GUITap = null;
 			for (int i = 0; i < doomed.Count; i++)
 				if (doomed[i].at <= now + 1e-6) { var o = doomed[i].obj; doomed.RemoveAt(i--); Kill(o); }
 			if (pendingLevel != null) LoadLevel(pendingLevel);
@@ -71,6 +81,8 @@ namespace UnityEngine
 			objects.Clear();
 			doomed.Clear();
 			pendingLevel = null;
+			GUIButtons.Clear();
+			GUITap = null;
 			now = 0;
 			Time.deltaTime = 0;
 			Time.frameCount = 0;
@@ -78,6 +90,15 @@ namespace UnityEngine
 		}
 
 		internal static void RequestLevel(string name) => pendingLevel = name;
+
+		internal static bool GUIButton()
+		{
+			if (drawingGUI == null) return false;
+			drawnButtons.Add(drawingGUI.gameObject);
+			if (GUITap != drawingGUI.gameObject) return false;
+			GUITap = null;
+			return true;
+		}
 
 		static bool Running(MonoBehaviour mb) => !mb.destroyed && mb.m_enabled && mb.go.activeInHierarchy;
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's renderer, audio, particles, physics, textures, WWW, GUI and screen: plain data, no output.
+// Stand-in for Unity's renderer, audio, particles, physics, textures, WWW, GUI and screen: plain data, no output;
+// a GUI button answers a tap that the player made on the object that draws it.
 using System;
 
 namespace UnityEngine
@@ -143,6 +144,6 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static bool Button(Rect position, string text, GUIStyle style) => false;
+		public static bool Button(Rect position, string text, GUIStyle style) => Engine.GUIButton();
 	}
 }
