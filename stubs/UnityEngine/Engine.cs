@@ -81,8 +81,6 @@ namespace UnityEngine
 			objects.Clear();
 			doomed.Clear();
 			pendingLevel = null;
-			GUIButtons.Clear();
-			GUITap = null;
 			now = 0;
 			Time.deltaTime = 0;
 			Time.frameCount = 0;
