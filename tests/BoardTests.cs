@@ -372,6 +372,7 @@ public class BoardTests
 		};
 		for (int i = 0; i < 5; i++)
 			for (int j = 0; j < 5; j++) Assert.Equal(mix[i].Split(' ')[j], scan.GetPowerMix(g[i], g[j]).ToString());
+		Assert.Equal(JewelPowerUp.None, scan.GetPowerMix(JewelPowerUp.Bomb, JewelPowerUp.None));
 	}
 
 	// Rule: FixLayout takes away every match and, with under three moves, deals again.

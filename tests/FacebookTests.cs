@@ -152,5 +152,12 @@ public class FacebookTests
 		PlayerPrefs.DeleteKey("FB_HiScore");
 		s.Do("click BTN_Login", "wait 1");
 		Assert.Contains("go_FBProfile/UI_FBScore: " + n, s.Do("click BTN_ReAuth", "wait 1"));
+		// the session ends before the data loads: the load fails, and a new login succeeds alone
+		FacebookAndroid.logout();
+		Play.Find<FBCP2>().LoadUserData(Play.Find<FBTest2>().gameObject);
+		s.Do("wait 1");
+		Assert.Equal("FBTest2/go_FBBTNS/BTN_Login\n", s.Do("buttons").Replace("\r", ""));
+		s.Do("click BTN_Login", "wait 1");
+		Assert.Equal("FBTest2/go_FBBTNS/BTN_Logout\nFBTest2/go_FBBTNS/BTN_ReAuth\n", s.Do("buttons").Replace("\r", ""));
 	}
 }

@@ -114,6 +114,7 @@ public class GameTests
 	}
 
 	// Where AdMob doesn't fill, the in-house banner shows and a tap opens its advert; a game starts with no interstitial.
+	// Offline, AdMob isn't asked and the in-house banner shows all the same.
 	[Fact]
 	public void InHouseBannerShowsWhereAdMobDoesNotFill()
 	{
@@ -123,5 +124,6 @@ public class GameTests
 		string o = s.Do("click Title/BTN_Start", "wait 1", "click Shop/BTN_Start", "wait 8");
 		Assert.DoesNotContain(AD, o);
 		Assert.Contains("HUD/UI_MainGameHUD/Timer/TXT_Timer: 0:5", o);
+		Assert.Contains("Ads/LocalAd", new Session(_offline: true).Do("wait 2", "buttons"));
 	}
 }

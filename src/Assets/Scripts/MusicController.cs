@@ -93,7 +93,7 @@ public class MusicController : MonoBehaviour
 		
 		if(b_MusicON)
 		{
-			iTween.AudioTo(gameObject, 0.2f, 1, 0.5f); 		
+			iTween.AudioTo(gameObject, 1, 1, 0.5f); 		
 		}
 		else
 		{

@@ -85,6 +85,16 @@ public class AdManager : MonoBehaviour
 		IAS.OnAdReceived += OnLocalAdReceived;
 	}
 	
+	void OnDisable()
+	{
+		AdmobAdAgent.OnReceiveAd -= OnReceiveAd;
+		AdmobAdAgent.OnFailedToReceiveAd -= OnFailedToReceiveAd;
+		AdmobAdAgent.OnReceiveAdInterstitial -= OnReceiveFull;
+		AdmobAdAgent.OnFailedToReceiveAdInterstitial -= OnFailedToReceiveAdInterstitial1;
+		AdmobAdAgent.OnDismissScreenInterstitial -= OnDismissScreenInterstitial;
+		IAS.OnAdReceived -= OnLocalAdReceived;
+	}
+	
 	public bool HasBanner()
 	{
 		if(b_BLoaded || b_LocalLoaded)
@@ -112,13 +122,14 @@ public class AdManager : MonoBehaviour
 		b_BTried = false;
 		b_LocalTried = false;
 		b_Waiting = true;
+		i_ThingsToLoad = 0;
 		
-		if(b_NeedsBanner && (! b_BLoaded))
+		if(b_NeedsBanner && (! b_BLoaded) && Helper.InternetConnection.IsConnectedToInternet)
 		{
 			i_ThingsToLoad ++;
 			LoadBanner();
 		}
-		if(b_NeedsInterstitial && (! b_ILoaded))
+		if(b_NeedsInterstitial && (! b_ILoaded) && Helper.InternetConnection.IsConnectedToInternet)
 		{
 			i_ThingsToLoad ++;
 			LoadFull();

@@ -55,8 +55,12 @@ public class PointCompBH : MonoBehaviour {
 			if (l_SortedFriends == null) {
 				l_SortedFriends = new List<FBFriend>();
 			}
+			l_SortedFriends.Clear();
+			currentF = 0;
 
-			sortFriends();
+			if (l_Friends.Count > 0) {
+				sortFriends();
+			}
 
 		}
 	}

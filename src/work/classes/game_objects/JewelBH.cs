@@ -218,6 +218,8 @@ public class JewelBH : MonoBehaviour {
                 ss_SFX = null;
             }
 
+            b_withSFX = false;
+
         } else {
 
             ss_SFX = ss;
@@ -439,6 +441,9 @@ public class JewelBH : MonoBehaviour {
 
         if (PWR_Active == JewelPowerUp.None && IsAvailable()) {
             f_AnimEl = 0f;
+
+            str_Type = "jewel" + i_Type + "_";
+            i_AnimGoal = 8;
 
             b_Animating = true;
         }

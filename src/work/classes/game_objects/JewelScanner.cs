@@ -106,7 +106,7 @@ public class JWLScanner : MonoBehaviour {
         return -1;
     }
 
-    public JewelPowerUp GetPowerMix(JewelPowerUp j1pwr, JewelPowerUp j2pwr) {
+    public JewelPowerUp GetPowerMix(JewelPowerUp j1pwr, JewelPowerUp j2pwr, bool b_Swapped = false) {
         JewelPowerUp JWLPMIX = JewelPowerUp.None;
 
         if (j1pwr == JewelPowerUp.LineH) {
@@ -199,8 +199,8 @@ public class JWLScanner : MonoBehaviour {
             }
         }
 
-        if (JWLPMIX == JewelPowerUp.None) {
-            JWLPMIX = GetPowerMix(j2pwr, j1pwr);
+        if (JWLPMIX == JewelPowerUp.None && !b_Swapped) {
+            JWLPMIX = GetPowerMix(j2pwr, j1pwr, true);
         }
 
         return JWLPMIX;

@@ -48,12 +48,14 @@ public class FB_Android : FBAddOn {
 				(error, obj) => {
 					if( error != null ){
 						logthis("getPlayerData ERROR: " + error);
-						FBButtonListener.loginFail = true;
+						b_LoadingUserData = false;
+						gameObject.BroadcastMessage( "DataLoadFAIL" );
 						return;
 					}
 					if( obj == null ){
 						logthis("getPlayerData ERROR: NO OBJ");
-						FBButtonListener.loginFail = true;
+						b_LoadingUserData = false;
+						gameObject.BroadcastMessage( "DataLoadFAIL" );
 						return;
 					}
 
@@ -115,6 +117,8 @@ public class FB_Android : FBAddOn {
 			}
 		}else{
 			logthis( "CH_GetUserScore error:\n " + error );
+			b_LoadingUserData = false;
+			gameObject.BroadcastMessage( "DataLoadFAIL" );
 		}
 	}
 	void CH_SaveScore( string error, object result ){
