@@ -33,7 +33,7 @@ public class JWLManager : MonoBehaviour {
     public GameObject go_MatchHolder;
     public GameObject go_RainbowBlast;
 
-    private GameObject goalone;
+    private GameObject go_NewJewel;
     private GameObject goj;
 
     private List<JewelBH> l_Jewels;
@@ -194,13 +194,13 @@ public class JWLManager : MonoBehaviour {
 
             for (int vert=0; vert<lvlheight; vert++) {
                 for(int hor=0; hor<lvlwidth; hor++) {
-                    goalone             = NGUITools.AddChild(gameObject,go_Panel);
-                    goalone.transform.localPosition= new Vector3(x,y,-2);
-                    goalone.name        = "J_"+cnt;
+                    go_NewJewel         = NGUITools.AddChild(gameObject,go_Panel);
+                    go_NewJewel.transform.localPosition= new Vector3(x,y,-2);
+                    go_NewJewel.name    = "J_"+cnt;
 
-                    l_Jewels.Add(goalone.GetComponent<JewelBH> ());
+                    l_Jewels.Add(go_NewJewel.GetComponent<JewelBH> ());
 
-                    Vector3 po          = goalone.transform.localPosition;
+                    Vector3 po          = go_NewJewel.transform.localPosition;
                     int t=UnityEngine.Random.Range(0,7);
 
                     bool b_IsMask       = nums[cnt]==2;
@@ -409,13 +409,13 @@ public class JWLManager : MonoBehaviour {
                                 SetMultiplier(mult);
                             }
 
-                            int boonus=list_Matches[i].getMaxFallComboNum();
+                            int bonus=list_Matches[i].getMaxFallComboNum();
 
-                            int points = 100*i_Multiplier*list_Matches[i].getJewelCount()*boonus;
+                            int points = 100*i_Multiplier*list_Matches[i].getJewelCount()*bonus;
                             m_ScoreMGR.AddPoints(points);
                             m_VFX.ShowScorePoint(points,list_Matches[i].getJewelTrigger(),gameObject);
-                            boonus++;
-                            ArrangeColumnsFrom(list_Matches[i].getTotalJewels(),boonus);
+                            bonus++;
+                            ArrangeColumnsFrom(list_Matches[i].getTotalJewels(),bonus);
                         }
                     }
 
@@ -647,14 +647,14 @@ public class JWLManager : MonoBehaviour {
 
     public JewelBH CreateJewel(int _type,bool _falling=false) {
         int n               = getAvailableSlot();
-        goalone             = NGUITools.AddChild(gameObject,go_Panel);
-        goalone.name        = "J_"+n;
+        go_NewJewel         = NGUITools.AddChild(gameObject,go_Panel);
+        go_NewJewel.name    = "J_"+n;
 
-        JewelBH jwl         = goalone.GetComponent<JewelBH> ();
+        JewelBH jwl         = go_NewJewel.GetComponent<JewelBH> ();
 
         AddNewJewel(jwl,n);
 
-        Vector3 po          = goalone.transform.position;
+        Vector3 po          = go_NewJewel.transform.position;
 
         jwl.Setup(this,n,_type);
         return jwl;
@@ -869,7 +869,7 @@ public class JWLManager : MonoBehaviour {
 
         Vector3 pos =_jwl.transform.position;
 
-        bool iscross=false;
+        bool b_PWRCreated=false;
 
         GetSameJwlsFrom(_jwl,pos,new Vector2(0,f_diff),list1);
         c1=list1.Count;
@@ -983,7 +983,7 @@ public class JWLManager : MonoBehaviour {
             }
 
             if(powerCreated){
-                iscross             = true;
+                b_PWRCreated        = true;
                 if(whichPWR==5){
                     Statics.PlaySound(_jwl.gameObject,iTween.Hash("audioclip",a_CreateColor));
                 }else{
@@ -1000,7 +1000,7 @@ public class JWLManager : MonoBehaviour {
 
         }
 
-        return iscross;
+        return b_PWRCreated;
     }
 
     private void GetSameJwlsFrom(JewelBH _jwl, Vector3 _pos, Vector2 _v2, List<JewelBH> _list) {
@@ -1358,7 +1358,7 @@ public class JWLManager : MonoBehaviour {
         for(int j=0; j<_list.Count;j++) {
             List<JewelBH> mOne  = new List<JewelBH>();
             if(_list[j]!=null) {
-                bool b_IsCross  = AddAdjacentJewels(_list[j],mOne);
+                bool b_PWRCreated = AddAdjacentJewels(_list[j],mOne);
 
                 if(!_list[j].isJustCreated()){
                 if(mOne.Count>0) {

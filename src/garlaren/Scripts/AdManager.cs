@@ -78,7 +78,7 @@ public class AdManager : MonoBehaviour
 			AdmobAdAgent.OnReceiveAd += OnReceiveAd; //banner
 			AdmobAdAgent.OnFailedToReceiveAd += OnFailedToReceiveAd;
 			AdmobAdAgent.OnReceiveAdInterstitial += OnReceiveFull; //interstitial
-			AdmobAdAgent.OnFailedToReceiveAdInterstitial += OnFailedToReceiveAdInterstitial1;
+			AdmobAdAgent.OnFailedToReceiveAdInterstitial += OnFailedToReceiveAdInterstitial;
 			AdmobAdAgent.OnDismissScreenInterstitial += OnDismissScreenInterstitial;
 		}
 		
@@ -90,7 +90,7 @@ public class AdManager : MonoBehaviour
 		AdmobAdAgent.OnReceiveAd -= OnReceiveAd;
 		AdmobAdAgent.OnFailedToReceiveAd -= OnFailedToReceiveAd;
 		AdmobAdAgent.OnReceiveAdInterstitial -= OnReceiveFull;
-		AdmobAdAgent.OnFailedToReceiveAdInterstitial -= OnFailedToReceiveAdInterstitial1;
+		AdmobAdAgent.OnFailedToReceiveAdInterstitial -= OnFailedToReceiveAdInterstitial;
 		AdmobAdAgent.OnDismissScreenInterstitial -= OnDismissScreenInterstitial;
 		IAS.OnAdReceived -= OnLocalAdReceived;
 	}
@@ -194,7 +194,7 @@ public class AdManager : MonoBehaviour
 	}
 	
 	
-	private void OnFailedToReceiveAdInterstitial1(string err) 
+	private void OnFailedToReceiveAdInterstitial(string err) 
 	{
 		if(i_ITryCount < 2)
 		{

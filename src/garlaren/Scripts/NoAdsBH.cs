@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class NoAdsBH : MonoBehaviour
 {
@@ -19,8 +18,6 @@ public class NoAdsBH : MonoBehaviour
 	
 	private bool b_WaitingForGJ,
 					b_AdsDisabled;
-
-	static Dictionary<string, int> aw;
 
 	void Start ()
 	{

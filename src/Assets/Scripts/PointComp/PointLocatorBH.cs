@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class PointLocatorBH : MonoBehaviour {
 
-	UISprite M_Sprite;
+	UISprite m_Sprite;
 
 	void Awake () {
-		M_Sprite = transform.Find("Sign").GetComponent<UISprite>();
+		m_Sprite = transform.Find("Sign").GetComponent<UISprite>();
 	}
 
 	public void changeAtlas () {
-		M_Sprite.spriteName = "Checkmark";
+		m_Sprite.spriteName = "Checkmark";
 	}
 
 

@@ -39,8 +39,8 @@ public class JewelBH : MonoBehaviour {
     public int i_MatchID = -1; //match - to which JWL is supposed to belong
 
     //Dragging Vars
-    private float _x;
-    private float _y;
+    private float f_DragX;
+    private float f_DragY;
     private Vector2 v2_dest;
 
     //Falling Off
@@ -346,8 +346,8 @@ public class JewelBH : MonoBehaviour {
                     if (!b_Touched) {
                         b_Touched = true;
 
-                        _x = 0;
-                        _y = 0;
+                        f_DragX = 0;
+                        f_DragY = 0;
 
                         UI_Main.transform.localScale *= 1.25f;
 
@@ -357,8 +357,8 @@ public class JewelBH : MonoBehaviour {
                     if (b_Touched) {
                         b_Touched = false;
 
-                        _x = 0;
-                        _y = 0;
+                        f_DragX = 0;
+                        f_DragY = 0;
 
                         UI_Main.transform.localScale = v3_Size;
 
@@ -372,21 +372,21 @@ public class JewelBH : MonoBehaviour {
     //Swipe
     private void OnDrag(Vector2 delta) {
         if (m_Mgr.CanJewelBeTouched() && this.enabled && b_Touched) {
-            _x += delta.x;
-            _y += delta.y;
+            f_DragX += delta.x;
+            f_DragY += delta.y;
 
             int dir = 0;
 
-            if (_y > Statics.f_JWLDiff && dir == 0) {
+            if (f_DragY > Statics.f_JWLDiff && dir == 0) {
                 dir = 1;
             }
-            if (_x > Statics.f_JWLDiff && dir == 0) {
+            if (f_DragX > Statics.f_JWLDiff && dir == 0) {
                 dir = 2;
             }
-            if (_y < -Statics.f_JWLDiff && dir == 0) {
+            if (f_DragY < -Statics.f_JWLDiff && dir == 0) {
                 dir = 3;
             }
-            if (_x < -Statics.f_JWLDiff && dir == 0) {
+            if (f_DragX < -Statics.f_JWLDiff && dir == 0) {
                 dir = 4;
             }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class ShopDescBH : MonoBehaviour {
 			
@@ -10,7 +9,6 @@ public class ShopDescBH : MonoBehaviour {
 	private bool b_Shown = false;
 	private float f_elapsed = 0,
 		f_goal = 5;
-	private static Dictionary <string, int> bb; 
 
 
 	public void Setup (ShopPWRBH _pwr) {

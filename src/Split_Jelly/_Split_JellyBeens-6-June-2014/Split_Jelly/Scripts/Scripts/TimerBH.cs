@@ -66,24 +66,24 @@ public class TimerBH : MonoBehaviour {
 		f_currentTime = getTotalSeconds();
 		percentage = f_currentTime / f_totalTime;
 		UI_Bar.fillAmount = percentage;
-		string smhiswhati = string.Empty;
+		string str_Seconds = string.Empty;
 		
 		if (seconds <= -1) {
 			if (minutes > 0) {
 				seconds = 59;
 				minutes --;
-				smhiswhati = seconds.ToString();
+				str_Seconds = seconds.ToString();
 			}
 		}
 		else if (seconds <= 9) {
-			smhiswhati = "0" + seconds.ToString();
+			str_Seconds = "0" + seconds.ToString();
 			if (seconds == 0 && minutes == 0)
 				finishTimer();
 		}
 		else {
-			smhiswhati = seconds.ToString();
+			str_Seconds = seconds.ToString();
 		}
-		timer_txt = minutes.ToString() + ":" + smhiswhati;
+		timer_txt = minutes.ToString() + ":" + str_Seconds;
 		TXT_Timer.text = timer_txt;
 	}
 	
