@@ -19,7 +19,6 @@ public class ButtonBH : MonoBehaviour
 	
 	void Start () 
 	{
-		Vector3 v3tmp = m_Box.size;
 		v3_size = UI_BG.transform.localScale;		
 	}
 	

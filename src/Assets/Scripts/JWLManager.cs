@@ -153,7 +153,6 @@ public class JWLManager : MonoBehaviour {
 
             List<int> nums=m_Reader.getLayoutNums();
 
-            float size=Statics.f_JWLSize;
             float x=0;
             float y=0;
             float startx=0;
@@ -189,7 +188,6 @@ public class JWLManager : MonoBehaviour {
             x=startx;
             y=starty;
             int cnt=0;
-            float xcnt=0;
 
 
             for (int vert=0; vert<lvlheight; vert++) {
@@ -653,8 +651,6 @@ public class JWLManager : MonoBehaviour {
         JewelBH jwl         = go_NewJewel.GetComponent<JewelBH> ();
 
         AddNewJewel(jwl,n);
-
-        Vector3 po          = go_NewJewel.transform.position;
 
         jwl.Setup(this,n,_type);
         return jwl;
@@ -1789,14 +1785,6 @@ public class JWLManager : MonoBehaviour {
         ps_RVortex.gameObject.SetActive(true);
         ps_RVortex.Play();
 
-        List<JewelBH> list1 = new List<JewelBH>();
-        List<JewelBH> all   = new List<JewelBH>();
-
-        JewelBH j;
-        Vector3 v3          = v3_FirstJwlPos;
-        float delay         = 0.3f;
-        GameObject go       = null;
-
         float rnd           = 0;
 
         for(int i=0;i<l_Jewels.Count;i++){
@@ -1981,9 +1969,7 @@ public class JWLManager : MonoBehaviour {
     public void SetJewelSFX(JewelBH _j, AudioClip _au,float _pitch=1.0f) {
         if(PPrefs.GetInt("SoundState",0)==1){
 
-        AudioClip clip = null;
-
-        clip = _au;
+        AudioClip clip = _au;
 
         if(clip==null){
         if(_j.isPowerUpReady()) {

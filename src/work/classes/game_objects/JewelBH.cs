@@ -537,7 +537,7 @@ public class JewelBH : MonoBehaviour {
         rigidbody.useGravity = true;
         rigidbody.isKinematic = false;
         int k = _rb ? UnityEngine.Random.Range(1, 3) : 1;
-        rigidbody.AddForce(transform.right * ((float)(l * 10 * k)) + transform.up * f * 500f);
+        rigidbody.AddForce(transform.right * (l * 10 * k) + transform.up * f * 500f);
 
         Destroy(this.gameObject, 2f);
     }

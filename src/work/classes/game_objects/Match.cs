@@ -62,11 +62,7 @@ public class Match : MonoBehaviour {
 
         i_capacity = list_jwls.Count;
 
-        bool hlmws = false;
-
         for (int a = 0; a < list_jwls.Count; a++) {
-
-            hlmws = false;
 
             if (list_jwls[a].getHeldMult() > i_heldMult) {
                 m_JWLMgr.SetJewelSFX(list_jwls[a], null, 1f);
@@ -89,11 +85,9 @@ public class Match : MonoBehaviour {
 
                     switch (list_jwls[a].getPowerUp()) {
                         case JewelPowerUp.Bomb:
-                            hlmws = true;
                             addNewJewels(m_JWLMgr.getSurrounding(list_jwls[a], false));
                             break;
                         case JewelPowerUp.Cross:
-                            hlmws = true;
                             float dist = Statics.getJewelDistance();
                             addNewJewels(m_JWLMgr.getCrossLine(list_jwls[a], new Vector2(0f, dist)));
                             addNewJewels(m_JWLMgr.getCrossLine(list_jwls[a], new Vector2(0f, -dist)));
@@ -101,15 +95,12 @@ public class Match : MonoBehaviour {
                             addNewJewels(m_JWLMgr.getCrossLine(list_jwls[a], new Vector2(dist, 0f)));
                             break;
                         case JewelPowerUp.LineH:
-                            hlmws = true;
                             addNewJewels(m_JWLMgr.getLineH(list_jwls[a]));
                             break;
                         case JewelPowerUp.LineV:
-                            hlmws = true;
                             addNewJewels(m_JWLMgr.getLineV(list_jwls[a]));
                             break;
                         case JewelPowerUp.ColorMash:
-                            hlmws = true;
                             if (!list_jwls[a].b_CMact) {
                                 addNewJewels(m_JWLMgr.getColorMash(list_jwls[a].GetType()));
                             }
