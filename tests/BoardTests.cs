@@ -1,4 +1,4 @@
-// J4-J11: the board, its fall, gems, coins, hint, power-ups and rainbow blast; then the rules they rest on.
+// The board, its fall, gems, coins, hint, power-ups and rainbow blast; then the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -132,7 +132,7 @@ public class BoardTests
 		return Go(_s, "wait 0.3", "swipe " + p + " " + c + (r < 7 ? " up" : " down"));
 	}
 
-	// J4: a full board with no match and three moves, then Start!, then the clock.
+	// A full board with no match and three moves, then Start!, then the clock.
 	[Fact]
 	public void NewBoardFadesInThenStartRunsTheClock()
 	{
@@ -146,7 +146,7 @@ public class BoardTests
 		Assert.True(Before(shown, "TXT_Timer: 1:00", "MSG_Start/UI_Label: Start!", "TXT_Timer: 0:59"));
 	}
 
-	// J5: a swap that lines up nothing goes back; a plain three scores 300.
+	// A swap that lines up nothing goes back; a plain three scores 300.
 	[Fact]
 	public void SwipeMatchesThreeOrSwapsBack()
 	{
@@ -157,7 +157,7 @@ public class BoardTests
 		Assert.Contains("UI_Score: 000300", s.Do("swipe 2 3 right", "wait 1"));
 	}
 
-	// J6: the jewel above the gap lands three rows down, the top refills, the rows below stay.
+	// The jewel above the gap lands three rows down, the top refills, the rows below stay.
 	[Fact]
 	public void JewelsAboveFallAndNewOnesFillTheTop()
 	{
@@ -172,7 +172,7 @@ public class BoardTests
 		for (int r = 4; r < 8; r++) Assert.Equal(b[r], a[r]);
 	}
 
-	// J7: four in a row make a line gem; matching it clears its row (3 + 7 jewels).
+	// Four in a row make a line gem; matching it clears its row (3 + 7 jewels).
 	[Fact]
 	public void FourMakesALineGemThatClearsItsRow()
 	{
@@ -186,7 +186,7 @@ public class BoardTests
 		Assert.Equal(before + 1000, Score(s));
 	}
 
-	// J8: 25 cleared jewels bring a coin worth 100; gems bring a x2 jewel that raises the multiplier.
+	// 25 cleared jewels bring a coin worth 100; gems bring a x2 jewel that raises the multiplier.
 	[Fact]
 	public void ClearedJewelsBringACoinAndGemsAMultiplier()
 	{
@@ -204,7 +204,7 @@ public class BoardTests
 		Assert.Contains("Score/UI_Multiplier: x2", Pearl(s, j => j.getHeldMult() > 1));
 	}
 
-	// J9: the hint marks a movable jewel; with no move left a new board keeps the gem and the coin.
+	// The hint marks a movable jewel; with no move left a new board keeps the gem and the coin.
 	[Fact]
 	public void HintMarksAMovableJewelAndNoMoveDealsANewBoard()
 	{
@@ -224,7 +224,7 @@ public class BoardTests
 		Assert.True(Cells(Types(b), Movable) >= 3);
 	}
 
-	// J10: each banner, then a random gem, the x2 multiplier and a random pearl.
+	// Each banner, then a random gem, the x2 multiplier and a random pearl.
 	[Fact]
 	public void DiceX2AndPearlShowTheirBannersThenAct()
 	{
@@ -236,7 +236,7 @@ public class BoardTests
 		Assert.Equal(1, Count(b, '@'));
 	}
 
-	// J10: the bomb button blows every jewel, deals a new board and the clock goes on.
+	// The bomb button blows every jewel, deals a new board and the clock goes on.
 	[Fact]
 	public void SuperBombBlowsEveryJewelAndDealsANewBoard()
 	{
@@ -251,7 +251,7 @@ public class BoardTests
 		Assert.Contains("TXT_Timer", Run(s, 2));
 	}
 
-	// J10: the freeze button stops the clock for ten seconds.
+	// The freeze button stops the clock for ten seconds.
 	[Fact]
 	public void TimeFreezeStopsTheClockTenSeconds()
 	{
@@ -263,7 +263,7 @@ public class BoardTests
 		Assert.Contains("TXT_Timer", Run(s, 2));
 	}
 
-	// J10: a smash bombs 3x3, a smashed bomb gem bombs 5x5, and the third smash takes the button away.
+	// A smash bombs 3x3, a smashed bomb gem bombs 5x5, and the third smash takes the button away.
 	[Fact]
 	public void HammerSmashesThreeTimesAndUpgradesAGem()
 	{
@@ -286,7 +286,7 @@ public class BoardTests
 		Assert.DoesNotContain("HUD/BTN_Hammer", s.Do("buttons"));
 	}
 
-	// J10: with Golden Hand a swap that matches nothing stays.
+	// With Golden Hand a swap that matches nothing stays.
 	[Fact]
 	public void GoldenHandKeepsASwapThatMatchesNothing()
 	{
@@ -301,7 +301,7 @@ public class BoardTests
 		Assert.Equal(Cell(b, 0, 1), Cell(a, 0, 0));
 	}
 
-	// J11: the hammer on a pearl brings vortex and balloon; its tap scores 10000 x2 and deals a new board.
+	// The hammer on a pearl brings vortex and balloon; its tap scores 10000 x2 and deals a new board.
 	[Fact]
 	public void HammerOnAPearlBringsTheBalloonWorthTenThousandTimesTheMultiplier()
 	{
@@ -320,7 +320,7 @@ public class BoardTests
 		Assert.False(m.RB_Balloon.gameObject.activeSelf || m.ps_RVortex.gameObject.activeSelf);
 	}
 
-	// J11: two pearls swapped bring the balloon.
+	// Two pearls swapped bring the balloon.
 	[Fact]
 	public void TwoPearlsSwappedBringTheBalloon()
 	{
@@ -332,7 +332,7 @@ public class BoardTests
 		Assert.Contains("UI_Score: 010000", s.Do("click JWLManager/RB_Balloon") + Run(s, 1));
 	}
 
-	// Rule: 4 across or down makes a line gem, an L a bomb, a T a cross, 5 a pearl.
+	// 4 across or down makes a line gem, an L a bomb, a T a cross, 5 a pearl.
 	[Fact]
 	public void ShapesMakeLineCrossBombOrPearl()
 	{
@@ -355,7 +355,7 @@ public class BoardTests
 		}
 	}
 
-	// Rule: the mix of two gems, either way round.
+	// The mix of two gems, either way round.
 	[Fact]
 	public void PowerMixTableIsTheSameBothWays()
 	{
@@ -375,7 +375,7 @@ public class BoardTests
 		Assert.Equal(JewelPowerUp.None, scan.GetPowerMix(JewelPowerUp.Bomb, JewelPowerUp.None));
 	}
 
-	// Rule: FixLayout takes away every match and, with under three moves, deals again.
+	// FixLayout takes away every match and, with under three moves, deals again.
 	[Fact]
 	public void FixLayoutLeavesNoMatchAndThreeMoves()
 	{
@@ -393,7 +393,7 @@ public class BoardTests
 		Assert.True(Cells(t, Movable) >= 3);
 	}
 
-	// Rule: a match of new or fallen jewels scores double; a later swap of fallen jewels scores plain.
+	// A match of new or fallen jewels scores double; a later swap of fallen jewels scores plain.
 	[Fact]
 	public void FallingJewelsMatchWithAHigherComboThenSwapsScorePlain()
 	{

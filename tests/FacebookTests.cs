@@ -1,4 +1,4 @@
-// J15 and J18: Facebook from the profile, the game-over window and the ranking, and the Facebook test scenes.
+// Facebook from the profile, the game-over window and the ranking, and the Facebook test scenes.
 using System.Linq;
 using Prime31;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J12-J14, J17: pause, time up and game over, ranking, ads.
+// Pause, time up and game over, ranking, ads.
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J16: the coin store on Google Play and on Amazon: prices, unpaid and paid purchases, redeem.
+// The coin store on Google Play and on Amazon: prices, unpaid and paid purchases, redeem.
 using UnityEngine;
 using Xunit;
 

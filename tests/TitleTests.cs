@@ -1,4 +1,4 @@
-// J1-J3: the title, its options and the power-up shop.
+// The title, its options and the power-up shop.
 using UnityEngine;
 using Xunit;
 
