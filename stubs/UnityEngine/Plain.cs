@@ -123,11 +123,12 @@ namespace UnityEngine
 		}
 	}
 
-	// Nothing is fetched: the request is done at once and holds a blank picture.
+	// Nothing is fetched: the request is done at once and holds a blank picture, with no error.
 	public class WWW
 	{
 		public WWW(string url) { }
 		public Texture2D texture { get; } = new Texture2D(50, 50);
+		public string error { get; }
 	}
 
 	[Serializable]

@@ -78,6 +78,14 @@ public class FBtest : MonoBehaviour {
 
 	void ShowFOGRanking()
 	{
+		//clear arrays
+		if(list_sorted.Count > 0)
+		{
+			for(int i = 0 ; i < list_FBox.Count ; i++) Destroy(list_FBox[i].gameObject);
+		}
+		list_sorted.Clear();
+		list_unsorted.Clear();
+
 		fogf = new List<FBFriend>();
 		fogf.Add(new FBFriend("Pim",40,null));
 		fogf.Add(new FBFriend("Rolo",115,null));
@@ -184,7 +192,7 @@ public class FBtest : MonoBehaviour {
 
 	void FBReAuth()
 	{
-		UI_Log.text += "/ntest FBReAuth";
+		UI_Log.text += "\ntest FBReAuth";
 		m_FBCP.loginWithGO(gameObject,3);
 	}
 
@@ -195,7 +203,7 @@ public class FBtest : MonoBehaviour {
 
 	void FBLoginSuccess()
 	{
-		UI_Log.text += "/ntest FBLoginSuccess";
+		UI_Log.text += "\ntest FBLoginSuccess";
 
 		go_FBButtons.SetActive(true);
 
@@ -210,12 +218,12 @@ public class FBtest : MonoBehaviour {
 
 	void FBLoginFail()
 	{
-		UI_Log.text += "/ntest FBLoginFail!";
+		UI_Log.text += "\ntest FBLoginFail!";
 	}
 
 	void FB1stLogin()
 	{
-		UI_Log.text += "/ntest FB1stLogin!";
+		UI_Log.text += "\ntest FB1stLogin!";
 	}
 
 	public void FBFScoreYes()
@@ -259,12 +267,12 @@ public class FBtest : MonoBehaviour {
 
 	public void FBFScoreNo()
 	{
-		UI_Log.text += "/ntest FBFScoreNo!";
+		UI_Log.text += "\ntest FBFScoreNo!";
 	}
 
 	public void FBFScoreFail()
 	{
-		UI_Log.text += "/ntest FBFScoreFail!";
+		UI_Log.text += "\ntest FBFScoreFail!";
 	}
 
 	public void FBShareHS(bool _result)

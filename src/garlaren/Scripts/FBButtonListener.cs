@@ -24,6 +24,7 @@ public class FBButtonListener : FacebookEventListener
 		FacebookManager.sessionOpenedEvent -= sessionOpenedEvent;
 		FacebookManager.loginFailedEvent -= loginFailedEvent;
 		FacebookManager.dialogFailedEvent -= dialogFailedEvent;
+		FacebookManager.dialogCompletedWithUrlEvent -= dialogCompleteEvent;
 		FacebookManager.reauthorizationFailedEvent -= reauthorizationFailedEvent;
 		FacebookManager.reauthorizationSucceededEvent -= reauthorizationSucceededEvent;
 		FacebookManager.graphRequestCompletedEvent -= graphRequestCompletedEvent;

@@ -145,6 +145,8 @@ public class FB_Android : FBAddOn {
 				StartCoroutine( FetchProfilePic( url ) );
 			}else{
 				logthis( "picture not found" );
+				b_LoadingUserData = false;
+				gameObject.BroadcastMessage( "DataLoadFAIL" );
 			}
 		}else{
 			logthis( "CHPic ERROR: " + error );
@@ -157,6 +159,12 @@ public class FB_Android : FBAddOn {
 		logthis( "start FetchProfilePic");
 		WWW pic = new WWW( picUrl );
 		yield return pic;
+		if( pic.error != null ){
+			logthis( "FetchProfilePic ERROR: " + pic.error );
+			b_LoadingUserData = false;
+			gameObject.BroadcastMessage( "DataLoadFAIL" );
+			yield break;
+		}
 		logthis( "FetchProfilePic got texture" );
 		Texture2D t2d_Pic = pic.texture;
 		byteArray = t2d_Pic.EncodeToPNG();
@@ -182,7 +190,7 @@ public class FB_Android : FBAddOn {
 				b_GettingSession = false;
 				b_Logging = true;
 				logthis( "Session NOT VALID! Loggin in" );
-				FacebookAndroid.loginWithPublishPermissions(new string[]{"email","user_birthday","publish_actions","manage_friendlists"});
+				FacebookAndroid.loginWithPublishPermissions(initial_perms);
 			}
 		}
 		if( b_Logging ){
