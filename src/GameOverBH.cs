@@ -191,8 +191,7 @@ public class GameOverBH : MonoBehaviour
 		go_Hi.SetActive(true);
 		
 		//	Check for new high score
-		if(PPrefs.GetInt("MainSound", 0)
-			==PPrefs.GetInt("HighSound", 0))
+		if(m_Score.IsNewHiScore())
 		{
 			TXT_HiScore.color = Color.yellow;
 		

@@ -297,6 +297,7 @@ public class ExtrasShopBH:MonoBehaviour
 					if (i_CurrentPurchase == PurchaseListener.a_Purchases.Length)
 					{
 						PurchaseListener.DoneRedeeming();
+						b_Redeeming = false;
 						BTN_CloseFF.gameObject.SetActive(true);
 						UI_Result.enabled = true;
 						UI_Result.spriteName = "gjYES";
@@ -314,6 +315,7 @@ public class ExtrasShopBH:MonoBehaviour
 				if (PurchaseListener.b_ConsumeN)
 				{
 					b_Consuming = false;
+					b_Redeeming = false;
 					PurchaseListener.b_ConsumeN = false;
 					BTN_CloseFF.gameObject.SetActive(true);
 					UI_Result.enabled = true;

@@ -56,7 +56,7 @@ public class FaderBH : MonoBehaviour
 		
 		iTween.ValueTo(gameObject, iTween.Hash("from", UI_Panel.alpha, 
                           "to", _f, 
-                          "time", 0.5f, 
+                          "time", _time, 
                           "onupdatetarget", gameObject , 
                           "onupdate", "OnTogglingAlpha", 
                           "oncomplete", "OnFaded"));		

@@ -263,13 +263,13 @@ public class JWLManager : MonoBehaviour {
                 int randomID=0;
 
                 if(b_MultiplierOnScreen){
-                    randomID=UnityEngine.Random.Range(0,49);
+                    randomID=UnityEngine.Random.Range(0,l_Jewels.Count);
                     l_Jewels[randomID].setHeldMult(i_Multiplier+1);
                 }
 
                 if(list_ShufflePWRs.Count>0){
                     for(int i=0;i<list_ShufflePWRs.Count;i++){
-                        randomID=UnityEngine.Random.Range(0,49);
+                        randomID=UnityEngine.Random.Range(0,l_Jewels.Count);
 
                         if(!l_Jewels[randomID].isPowerUpReady() && !l_Jewels[randomID].hasCoin()){
                             l_Jewels[randomID].setPowerUp(list_ShufflePWRs[i]);
@@ -284,7 +284,7 @@ public class JWLManager : MonoBehaviour {
                 if(i_ResetedCoins>0){
                     Debug.Log ("Reseting "+i_ResetedCoins+" coins");
                     for(int i=0;i<i_ResetedCoins;i++){
-                        randomID=UnityEngine.Random.Range(0,49);
+                        randomID=UnityEngine.Random.Range(0,l_Jewels.Count);
                         if(!l_Jewels[randomID].isPowerUpReady() && !l_Jewels[randomID].hasCoin()){
                             l_Jewels[randomID].SetCoin();
                         }else{

@@ -38,6 +38,7 @@ public class MSGYNBH : MonoBehaviour
 	{
 		ToggleButtons(true);
 		SetLoading(false);
+		BTN_OK.gameObject.SetActive(false);
 
 		UI_MSG.text = _msg;
 		go_Target = _go;

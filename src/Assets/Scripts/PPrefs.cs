@@ -9,7 +9,7 @@ public class PPrefs : MonoBehaviour
 	
 	public static int GetInt(string _str, int _defaultI=0)
 	{
-		return PlayerPrefs.GetInt(_str,-1);
+		return PlayerPrefs.GetInt(_str,_defaultI);
 	}
 
 	public static void SetString (string _name, string _content)

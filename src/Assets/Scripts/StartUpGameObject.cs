@@ -310,7 +310,7 @@ public class StartUpGameObject:MonoBehaviour
 		if (!paused)
 		{
 			//check for outstanding vouchers which weren't processed from Unity backgrounding events e.g. low memory terminations etc.
-			if (_rsdkGetjarClient.Call<bool>("isConnected"))
+			if (null != _rsdkGetjarClient && _rsdkGetjarClient.Call<bool>("isConnected"))
 			{
 				_rsdkGetjarClient.Call("processOutstandingWork");
 			}

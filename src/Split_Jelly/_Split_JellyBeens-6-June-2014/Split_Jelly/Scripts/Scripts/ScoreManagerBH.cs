@@ -85,6 +85,9 @@ public class ScoreManagerBH : MonoBehaviour {
 	public int GetHiScore() {
 		return i_HiScore;
 	}
+	public bool IsNewHiScore() {
+		return b_Updated;
+	}
 	public int GetMult() {
 		return i_Mult;
 	}
