@@ -32,7 +32,7 @@ public class ScoreManagerBH : MonoBehaviour {
 		if (i_HiScore > 100)
 			str+=i_HiScore.ToString();
 		else
-			str+="000";
+			str+=i_HiScore.ToString("000");
 		UI_HiScore.text = str; 
 		
 		i_Mult = 1;
@@ -59,7 +59,7 @@ public class ScoreManagerBH : MonoBehaviour {
 			str+="0";
 		if (i_Score < 1000)
 			str+="0";
-		str+= i_Score.ToString();
+		str+= i_Score.ToString("000");
 		UI_Score.text = str; 
 		
 		if (b_Updated) {
